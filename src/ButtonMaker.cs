@@ -13,7 +13,6 @@ namespace DalsaLix
 		/// </summary>
 		public static void MakeButtons(Form wnd)
 		{
-			if (wnd.Menu == null) { return; }
 			Panel panel = new Panel();
 			panel.Dock = DockStyle.Bottom;
 			panel.Height = 26;
