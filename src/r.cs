@@ -164,9 +164,9 @@ namespace DalsaLix
                 DataRow row = RProducts.Rows[t];
                 if (row["ix"].ToString() == ix.ToString())
                 {
-                    RProducts.Rows[t].Delete();
-                    // Steps back so that, if Delete has taken the row out of Rows, the row that
-                    // moved into slot t is not skipped.
+                    RProducts.Rows.RemoveAt(t);
+                    // The row is taken out of Rows, so this steps back and the row that moved
+                    // into slot t is not skipped.
                     t--;
                 }
             }
@@ -175,7 +175,7 @@ namespace DalsaLix
                 DataRow row = RClients.Rows[t];
                 if (row["ix"].ToString() == ix.ToString())
                 {
-                    RClients.Rows[t].Delete();
+                    RClients.Rows.RemoveAt(t);
                     t--;
                 }
             }
@@ -477,6 +477,7 @@ namespace DalsaLix
                     }
                 }
             }
+            bool isNew = findThis == null;
             if (findThis == null)
             {
                 findThis = RClients.NewRow();
@@ -492,9 +493,9 @@ namespace DalsaLix
             }
             //refresh
             findThis["client_discount"] = ClientDiscount;
-            // date_made is stamped only for new orders. Edits keep the original time, and with it
-            // the history file name.
-            if (ix == -1)
+            // date_made is stamped only for new orders, also one made under a given ix. Edits keep
+            // the original time, and with it the history file name.
+            if (isNew)
             {
                 findThis["date_made"] = DateTime.Now.ToString("dd.MM.yyyy_HH.mm.ss");
             }
@@ -507,7 +508,7 @@ namespace DalsaLix
                 DataRow row=RProducts.Rows[t];
                 if (row["ix"].ToString() == client_ix.ToString())
                 {                    
-                    RProducts.Rows[t].Delete();
+                    RProducts.Rows.RemoveAt(t);
                     t--;
                 }
             }
