@@ -222,7 +222,6 @@ namespace DalsaLix
 			string date_when = "";
 			string ClientCode = Data_ClientsWnd.GetClient(GResults, Gdata, ref ClientName, ref date_when);
 			if (ClientCode == null) { return; }
-			Gdata.ClearTempCols();
 			EnterOrder(-1, ClientCode, date_when, 0, new List<DataRow>());
 		}
 
