@@ -46,8 +46,7 @@ namespace DalsaLix.Tests
 		[Fact]
 		public void TempCalcTakesTheRightPriceAndDiscount()
 		{
-			DataFiles gdata = new DataFiles();
-			gdata.ReadFromFile(null);
+			DataFiles gdata = Catalog();
 			List<DataRow> list = new List<DataRow>();
 			DataRow p = gdata.products.Rows.Find("101");
 			p["temp_id"] = "a";
@@ -75,8 +74,7 @@ namespace DalsaLix.Tests
 		[Fact]
 		public void FindNextGoesDepthFirstFromTheGivenNode()
 		{
-			DataFiles gdata = new DataFiles();
-			gdata.ReadFromFile(null);
+			DataFiles gdata = Catalog();
 
 			System.Windows.Forms.TreeNode juices = gdata.FindNext(null, "JUICE");
 			Assert.Equal("Juices", juices.Text);

@@ -7,13 +7,6 @@ namespace DalsaLix.Tests
 {
 	public class DialogTests : ProgramTest
 	{
-		static DataFiles Catalog()
-		{
-			DataFiles gdata = new DataFiles();
-			gdata.ReadFromFile(null);
-			return gdata;
-		}
-
 		[Fact]
 		public void ClientDialogFiltersOnNameAndChangedDetailsAndSelects()
 		{

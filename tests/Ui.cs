@@ -147,6 +147,16 @@ namespace DalsaLix.Tests
 		}
 
 		/// <summary>
+		/// The catalog of the shipped in.txt.
+		/// </summary>
+		protected static DataFiles Catalog()
+		{
+			DataFiles gdata = new DataFiles();
+			gdata.ReadFromFile(null);
+			return gdata;
+		}
+
+		/// <summary>
 		/// Runs the main window through the steps; the last closes it.
 		/// </summary>
 		protected static void RunMain(Ui ui)
