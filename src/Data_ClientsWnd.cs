@@ -234,8 +234,7 @@ namespace DalsaLix
 			Gdata.MakeAllClientsUnvisited();			
 			foreach (System.Data.DataRow dr in GResults.RClients.Rows)
 			{
-				string ffs=Convert.ToString(dr["client_code"]);
-				Gdata.MakeClientVisited(ffs);
+				Gdata.MakeClientVisited(Convert.ToString(dr["client_code"]));
 			}
 			q.MakeGrid();
 			
@@ -399,10 +398,10 @@ namespace DalsaLix
 					{
 						if (p.Trim()!="")
 						{
-							string five=p.Trim().Replace(")","");
-							string num=five.Substring(0,five.IndexOf('('));
-							string lang=five.Substring(five.IndexOf('(')+1);
-							newinfo+="D["+lang.PadLeft(4)+"]="+num+"   ";
+							string token=p.Trim().Replace(")","");
+							string num=token.Substring(0,token.IndexOf('('));
+							string currency=token.Substring(token.IndexOf('(')+1);
+							newinfo+="D["+currency.PadLeft(4)+"]="+num+"   ";
 						}
 					}
 					txtAInfo.Text=newinfo;
