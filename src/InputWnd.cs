@@ -8,7 +8,6 @@ namespace DalsaLix
 	{
 		private System.Windows.Forms.Label InputLabel;
 		private System.Windows.Forms.TextBox InputText;
-		private System.Windows.Forms.MainMenu SomeMenu;
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuItem1;
 		private System.Windows.Forms.MenuItem menuItem2;
@@ -29,7 +28,6 @@ namespace DalsaLix
 		{
 			this.InputLabel = new System.Windows.Forms.Label();
 			this.InputText = new System.Windows.Forms.TextBox();
-			this.SomeMenu = new System.Windows.Forms.MainMenu();
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
 			this.menuItem1 = new System.Windows.Forms.MenuItem();
 			this.menuItem2 = new System.Windows.Forms.MenuItem();
@@ -116,8 +114,6 @@ namespace DalsaLix
 		private void InputWnd_Load(object sender, System.EventArgs e)
 		{
 			Rectangle ScreenRect = Screen.PrimaryScreen.Bounds;
-			Rectangle Rct = this.ClientRectangle;
-			Rectangle Bnd = this.Bounds;
 			// Stretches the form over the full primary screen bounds, starting at the top-left
 			// corner.
 			this.Width = ScreenRect.Width;
