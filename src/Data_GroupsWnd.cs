@@ -141,7 +141,7 @@ namespace DalsaLix
 			{
 				if(gn.Code == GroupCode)
 				{
-					treeProducts.SelectedNode = (TreeNode)gn;
+					treeProducts.SelectedNode = gn;
 				}
 				GotoNode(gn.Nodes);
 			}
@@ -157,7 +157,7 @@ namespace DalsaLix
 			Gwnd.Gdata = Gdata;
 			Gwnd.GroupCode = GroupCode;
 			Gwnd.treeProducts.Nodes.Clear();
-			Gwnd.treeProducts.Nodes.Add((TreeNode)Gdata.root_node);
+			Gwnd.treeProducts.Nodes.Add(Gdata.root_node);
 			// Runs after the root is added so the preselected node already belongs to this tree.
 			Gwnd.GotoNode(Gwnd.treeProducts.Nodes);
 			if(Gwnd.ShowDialog() == DialogResult.OK)
