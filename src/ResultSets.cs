@@ -255,35 +255,35 @@ namespace DalsaLix
             r.RProducts.Rows.Clear();
             string clientCode="";
             DateTime dateMade=DateTime.Now;
-            foreach (DataRow uix in RClients.Rows)
+            foreach (DataRow client in RClients.Rows)
             {
-                if (Convert.ToInt32(uix["ix"]) == ix)
+                if (Convert.ToInt32(client["ix"]) == ix)
                 {
-                    clientCode = Convert.ToString(uix["client_code"]);
+                    clientCode = Convert.ToString(client["client_code"]);
                     try
                     {
                         // Falls back to the current time if date_made is missing or not in the
                         // format FromDataFiles writes.
-                        dateMade = DateTime.ParseExact(Convert.ToString(uix["date_made"]), "dd.MM.yyyy_HH.mm.ss", CultureInfo.CurrentCulture);                    
+                        dateMade = DateTime.ParseExact(Convert.ToString(client["date_made"]), "dd.MM.yyyy_HH.mm.ss", CultureInfo.CurrentCulture);                    
                     
                     }catch {}
                     DataRow rowR = r.RClients.NewRow();
                     foreach (DataColumn dc in RClients.Columns) {
-                        rowR[dc.ColumnName] = uix[dc.ColumnName];
+                        rowR[dc.ColumnName] = client[dc.ColumnName];
                     }
                     r.RClients.Rows.Add(rowR);
                 }
 
             }
 
-            foreach (DataRow uix in RProducts.Rows)
+            foreach (DataRow product in RProducts.Rows)
             {
-                if (Convert.ToInt32(uix["ix"]) == ix)
+                if (Convert.ToInt32(product["ix"]) == ix)
                 {
                     DataRow rowR = r.RProducts.NewRow();
                     foreach (DataColumn dc in RProducts.Columns)
                     {
-                        rowR[dc.ColumnName] = uix[dc.ColumnName];
+                        rowR[dc.ColumnName] = product[dc.ColumnName];
                     }
                     r.RProducts.Rows.Add(rowR);
                 }
@@ -323,7 +323,7 @@ namespace DalsaLix
         /// </summary>
         public Dictionary<String,DateTime> ResultHistory_GetList(string ClientCode) {
             Dictionary<String, DateTime> retVal = new Dictionary<string, DateTime>();
-            if (ClientCode == null || ClientCode.Trim() == "") { return retVal; };
+            if (ClientCode == null || ClientCode.Trim() == "") { return retVal; }
             try
             {
                 string path = DocumentPath + "\\";
@@ -459,21 +459,21 @@ namespace DalsaLix
             DataRow findThis =null;
             if (ix == -1)
             {
-                foreach (DataRow uix in RClients.Rows )
+                foreach (DataRow client in RClients.Rows )
                 {
                     // A new ix is one above the highest in use, and at least 1. With ix values 1
                     // and 4, the new one is 5.
-                    client_ix=Math.Max(client_ix,Convert.ToInt32(uix["ix"])+1);
+                    client_ix=Math.Max(client_ix,Convert.ToInt32(client["ix"])+1);
                 }
             }
             else
             {
                 client_ix = ix;
-                foreach (DataRow uix in RClients.Rows)
+                foreach (DataRow client in RClients.Rows)
                 {
-                    if (Convert.ToInt32(uix["ix"]) == ix)
+                    if (Convert.ToInt32(client["ix"]) == ix)
                     {
-                        findThis = uix;
+                        findThis = client;
                     }
                 }
             }
