@@ -10,7 +10,7 @@ namespace DalsaLix
 	public class StatisticsMaker
 	{
 		/// <summary>
-		/// Reads the order file, groups "s" lines by calendar month and opens the result as
+		/// Reads the input file, groups "s" lines by calendar month and opens the result as
 		/// temp_stat.html. If the file reads as null, an empty report is still written and opened.
 		/// </summary>
 		public static void ShowStatistics()
