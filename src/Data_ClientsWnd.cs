@@ -305,12 +305,12 @@ namespace DalsaLix
 		/// Returns null when the grid has no current row or its current item is not a DataRowView;
 		/// callers must check for null.
 		/// </summary>
-		System.Data.DataRow GetCurrentDatarow()
+		internal static System.Data.DataRow GetCurrentDatarow(DataGrid grid)
 		{
 			System.Data.DataRow row=null;
 			try
 			{
-				BindingManagerBase bmb=resultsgrd.BindingContext[resultsgrd.DataSource];
+				BindingManagerBase bmb=grid.BindingContext[grid.DataSource];
 				System.Data.DataRowView drv=(System.Data.DataRowView )bmb.Current;
 				row=drv.Row;
 			}catch{}
@@ -323,7 +323,7 @@ namespace DalsaLix
 			// The result is set to Cancel first, so an empty grid leaves the dialog open and
 			// reports no selection.
 			DialogResult=DialogResult.Cancel;
-			System.Data.DataRow row=GetCurrentDatarow();
+			System.Data.DataRow row=GetCurrentDatarow(resultsgrd);
 			if (row!=null)
 			{ 
 				ClientCode=row["client_code"].ToString();			
@@ -344,7 +344,7 @@ namespace DalsaLix
 
 		private void menuItem3_Click(object sender, System.EventArgs e)
 		{
-			System.Data.DataRow row=GetCurrentDatarow();
+			System.Data.DataRow row=GetCurrentDatarow(resultsgrd);
 			if (row!=null)
 			{ 
 				string code=row["client_code"].ToString();							
@@ -384,7 +384,7 @@ namespace DalsaLix
 
 		private void resultsgrd_CurrentCellChanged(object sender, System.EventArgs e)
 		{
-			System.Data.DataRow row=GetCurrentDatarow();
+			System.Data.DataRow row=GetCurrentDatarow(resultsgrd);
 			if (row!=null)
 			{ 
 				string  info=row["client_arrearinfo"].ToString();

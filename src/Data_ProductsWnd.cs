@@ -184,7 +184,7 @@ namespace DalsaLix
 		/// </summary>
 		private void menuItem2_Click(object sender, System.EventArgs e)
 		{
-			DataRow row = MainWnd.GetCurrentDatarow(resultsGrd);
+			DataRow row = Data_ClientsWnd.GetCurrentDatarow(resultsGrd);
 			if (row == null) { return; }
 			string text = InputWnd.GetId(Convert.ToString(row["product_name"]), "quantity", Convert.ToString(row["temp_quant"]));
 			if (text == null) { return; }

@@ -182,22 +182,6 @@ namespace DalsaLix
 		}
 
 		/// <summary>
-		/// The row under the grid's cursor, or null where there is none.
-		/// </summary>
-		public static DataRow GetCurrentDatarow(DataGrid grid)
-		{
-			DataRow row = null;
-			try
-			{
-				BindingManagerBase bmb = grid.BindingContext[grid.DataSource];
-				DataRowView drv = (DataRowView)bmb.Current;
-				row = drv.Row;
-			}
-			catch { }
-			return row;
-		}
-
-		/// <summary>
 		/// Opens the order window on what the catalog holds and saves it on Save as the order ix,
 		/// -1 for a new one; on Cancel the catalog is cleared.
 		/// </summary>
@@ -227,7 +211,7 @@ namespace DalsaLix
 
 		private void menuEdit_Click(object sender, System.EventArgs e)
 		{
-			DataRow row = GetCurrentDatarow(ResultsGrid);
+			DataRow row = Data_ClientsWnd.GetCurrentDatarow(ResultsGrid);
 			if (row == null) { return; }
 			int ix = Convert.ToInt32(row["ix"]);
 			int ordering_max = 0;
@@ -238,14 +222,14 @@ namespace DalsaLix
 
 		private void menuView_Click(object sender, System.EventArgs e)
 		{
-			DataRow row = GetCurrentDatarow(ResultsGrid);
+			DataRow row = Data_ClientsWnd.GetCurrentDatarow(ResultsGrid);
 			if (row == null) { return; }
 			Data_ViewWnd.ShowRecordInfo(Convert.ToInt32(row["ix"]), GResults, Gdata);
 		}
 
 		private void menuDelete_Click(object sender, System.EventArgs e)
 		{
-			DataRow row = GetCurrentDatarow(ResultsGrid);
+			DataRow row = Data_ClientsWnd.GetCurrentDatarow(ResultsGrid);
 			if (row == null) { return; }
 			GResults.DeleteResult(Convert.ToInt32(row["ix"]));
 			GResults.CalcMinuses(Gdata);
@@ -258,7 +242,7 @@ namespace DalsaLix
 		/// </summary>
 		private void menuHistory_Click(object sender, System.EventArgs e)
 		{
-			DataRow row = GetCurrentDatarow(ResultsGrid);
+			DataRow row = Data_ClientsWnd.GetCurrentDatarow(ResultsGrid);
 			if (row == null) { return; }
 			string ClientCode = Convert.ToString(row["client_code"]);
 			Dictionary<String, DateTime> list = GResults.ResultHistory_GetList(ClientCode);
