@@ -16,9 +16,8 @@ namespace DalsaLix
 			Panel panel = new Panel();
 			panel.Dock = DockStyle.Bottom;
 			panel.Height = 26;
-			foreach (MenuItem item in wnd.Menu.MenuItems)
+			foreach (MenuItem menuItem in wnd.Menu.MenuItems)
 			{
-				MenuItem menuItem = item;
 				Button button = new Button();
 				button.Text = menuItem.Text;
 				button.Dock = DockStyle.Left;
